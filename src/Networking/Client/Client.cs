@@ -175,6 +175,8 @@ namespace MiteRix.Networking.Client
     }
 
 
+    public delegate void ReceivedServerResponseEventHandler(object sender, ReceivedServerResponseEventArgs e);
+
     public class ReceivedServerResponseEventArgs : EventArgs
     {
         public string message = string.Empty;

@@ -18,6 +18,8 @@ namespace MiteRix.Networking.Server
         }
     }
 
+    public delegate void ReceivedClientRequestEventHandler(object sender, ReceivedClientRequestEventArgs e);
+
     public class Server
     {
         public event ReceivedClientRequestEventHandler OnReceiveRequest;

@@ -1,0 +1,9 @@
+namespace MiteRix.SQL
+{
+    public enum ELoginResult
+    {
+        succes,
+        usernameorpasswordincorrect,
+        error
+    }
+}

@@ -1,0 +1,9 @@
+namespace MiteRix.SQL
+{
+    public enum ERegisterResult
+    {
+        succes,
+        taken,
+        error
+    }
+}
