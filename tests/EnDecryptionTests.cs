@@ -1,0 +1,36 @@
+using System.IO;
+using MiteRix.EnDecryption;
+using Xunit;
+
+namespace MiteRix.Tests
+{
+    public class EnDecryptionTests
+    {
+        [Fact]
+        public void EncryptedFileDecryptsBackByteForByte()
+        {
+            var plain = Path.GetTempFileName();
+            var crypt = Path.GetTempFileName();
+            var back = Path.GetTempFileName();
+            var bytes = new byte[1000];
+            new System.Random(7).NextBytes(bytes);
+            File.WriteAllBytes(plain, bytes);
+
+            Encrypter.Encrypt(plain, crypt);
+            Decrypter.Decrypt(crypt, back);
+
+            Assert.NotEqual(bytes, File.ReadAllBytes(crypt));
+            Assert.Equal(bytes, File.ReadAllBytes(back));
+        }
+
+        [Fact]
+        public void MissingInputIsReportedNotThrown()
+        {
+            var missing = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            var output = Path.GetTempFileName();
+
+            Encrypter.tryEncrypt(missing, output);
+            Decrypter.Decrypt(missing, output);
+        }
+    }
+}
