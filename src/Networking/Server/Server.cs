@@ -107,6 +107,10 @@ namespace MiteRix.Networking.Server
                 clientsockets.Remove(current);
                 return;
             }
+            catch (ObjectDisposedException)
+            {
+                return;
+            }
             byte[] recBuf = new byte[received];
             Array.Copy(buffer, recBuf, received);
             string text = Encoding.ASCII.GetString(recBuf);
