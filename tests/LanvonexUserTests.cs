@@ -19,7 +19,7 @@ namespace MiteRix.Tests
         }
 
         [Fact]
-        public void LooksUpRegisteredUser()
+        public void LooksUpRegisteredAndUnknownUsers()
         {
             var name = "user" + Guid.NewGuid().ToString("N");
             LanvonexUser.registerPHP(name, "secret");
@@ -30,13 +30,8 @@ namespace MiteRix.Tests
             Assert.True(id > 0);
             Assert.Equal(0, LanvonexUser.getAccesOfUser(name));
             Assert.Equal("ID:" + id + ", Username:" + name + ", Acceslevel:0", user.ToString());
-        }
-
-        [Fact]
-        public void UnknownUserIsNotFound()
-        {
-            Assert.Equal(-1, LanvonexUser.getIDofUser("nobody" + Guid.NewGuid().ToString("N")));
-            Assert.Equal(-1, LanvonexUser.getAccesOfUser("nobody" + Guid.NewGuid().ToString("N")));
+            Assert.Equal(-1, LanvonexUser.getIDofUser("nobody" + name));
+            Assert.Equal(-1, LanvonexUser.getAccesOfUser("nobody" + name));
             Assert.Null(LanvonexUser.getUserByID(int.MaxValue));
         }
     }
