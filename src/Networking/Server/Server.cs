@@ -29,13 +29,11 @@ namespace MiteRix.Networking.Server
         protected int port = 100;
         protected Socket serverSocket;
         protected readonly List<Socket> clientsockets;
-        protected readonly byte[] buffer;
 
         public Server()
         {
             serverSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             clientsockets = new List<Socket>();
-            buffer = new byte[buffersize];
         }
 
         public void Init()
@@ -51,10 +49,13 @@ namespace MiteRix.Networking.Server
         {
             StopServer(new EventArgs());
 
-            foreach (Socket s in clientsockets)
+            lock (clientsockets)
             {
-                s.Shutdown(SocketShutdown.Both);
-                s.Close();
+                foreach (Socket s in clientsockets)
+                {
+                    s.Shutdown(SocketShutdown.Both);
+                    s.Close();
+                }
             }
 
             serverSocket.Close();
@@ -79,8 +80,10 @@ namespace MiteRix.Networking.Server
                 return;
             }
 
-            clientsockets.Add(socket);
-            socket.BeginReceive(buffer, 0, buffersize, SocketFlags.None, ReceiveCallback, socket);
+            lock (clientsockets)
+                clientsockets.Add(socket);
+            var state = Tuple.Create(socket, new byte[buffersize]);
+            socket.BeginReceive(state.Item2, 0, buffersize, SocketFlags.None, ReceiveCallback, state);
             OnClientConnects(socket);
             Log.Networking("[SERVER] - Client connected, waiting for request...");
             serverSocket.BeginAccept(AcceptCallback, null);
@@ -89,7 +92,8 @@ namespace MiteRix.Networking.Server
 
         private void ReceiveCallback(IAsyncResult AR)
         {
-            Socket current = (Socket)AR.AsyncState;
+            var state = (Tuple<Socket, byte[]>)AR.AsyncState;
+            Socket current = state.Item1;
             int received;
 
             try
@@ -97,14 +101,22 @@ namespace MiteRix.Networking.Server
                 received = current.EndReceive(AR);
                 if (received == 0)
                 {
+                    lock (clientsockets)
+                    {
+                        current.Close();
+                        clientsockets.Remove(current);
+                    }
                     return;
                 }
             }
             catch (SocketException)
             {
                 Log.Networking("Client forcefully disconnected");
-                current.Close();
-                clientsockets.Remove(current);
+                lock (clientsockets)
+                {
+                    current.Close();
+                    clientsockets.Remove(current);
+                }
                 return;
             }
             catch (ObjectDisposedException)
@@ -112,12 +124,18 @@ namespace MiteRix.Networking.Server
                 return;
             }
             byte[] recBuf = new byte[received];
-            Array.Copy(buffer, recBuf, received);
+            Array.Copy(state.Item2, recBuf, received);
             string text = Encoding.ASCII.GetString(recBuf);
             Log.Networking("Received Text: " + text);
 
             handleRequest(current, text.ToLower());
-            current.BeginReceive(buffer, 0, buffersize, SocketFlags.None, ReceiveCallback, current);
+            try
+            {
+                current.BeginReceive(state.Item2, 0, buffersize, SocketFlags.None, ReceiveCallback, state);
+            }
+            catch (ObjectDisposedException)
+            {
+            }
         }
 
         public void SendResponse(string message, Socket target)
@@ -129,7 +147,10 @@ namespace MiteRix.Networking.Server
 
         public void SendToAll(string message)
         {
-            foreach(Socket s in clientsockets)
+            Socket[] targets;
+            lock (clientsockets)
+                targets = clientsockets.ToArray();
+            foreach(Socket s in targets)
                 {
                     if (s != null)
                     {
