@@ -19,7 +19,10 @@ namespace MiteRix.Tests
         [Fact]
         public void WrongPasswordOrNoDatabaseFails()
         {
-            Assert.False(new DBConnection("localhost", "programtest", "dbuser", "wrong").IsConnect());
+            var db = new DBConnection("localhost", "programtest", "dbuser", "wrong");
+
+            Assert.False(db.IsConnect());
+            Assert.False(db.IsConnect());
             Assert.False(new DBConnection("localhost", "").IsConnect());
         }
     }

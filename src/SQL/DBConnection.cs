@@ -45,6 +45,7 @@ namespace MiteRix.SQL
                 catch (Exception ex)
                 {
                     Log.Networking("SQL CONNECTION ERROR:    server = " + url + "; user = " + username + "; database = " + databasename + "; port = 3306\n " + ex.Message);
+                    Connection = null;
                     return false;
                 }
             }
