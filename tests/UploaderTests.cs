@@ -35,6 +35,29 @@ namespace MiteRix.Tests
         }
 
         [Fact]
+        public void SyncUploadSendsCredentialsWhenAsked()
+        {
+            var file = MakeFile(new byte[10]);
+            var listener = new HttpListener { AuthenticationSchemes = AuthenticationSchemes.Basic };
+            listener.Prefixes.Add("http://127.0.0.1:18181/");
+            listener.Start();
+            string user = null;
+            listener.BeginGetContext(ar =>
+            {
+                var context = listener.EndGetContext(ar);
+                user = context.User.Identity.Name;
+                context.Response.Close();
+            }, null);
+            var uploader = new UploaderSync("http://127.0.0.1:18181/upload/auth.bin", file);
+
+            uploader.usecredetials = true;
+
+            Assert.True(uploader.Upload());
+            Assert.Equal("launcher", user);
+            listener.Close();
+        }
+
+        [Fact]
         public void AsyncUploadRaisesFinishedAndIsServedBack()
         {
             var bytes = new byte[200000];

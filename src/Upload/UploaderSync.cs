@@ -17,13 +17,6 @@ namespace MiteRix.Upload
         public UploaderSync(string weburl, string localurl)
         {
             wb = new WebClient();
-
-            if (usecredetials)
-            {
-                wb.Credentials = new NetworkCredential("launcher", "WEB_PASSWORD");
-            }
-
-          
             this.localurl = localurl;
             this.weburl = new Uri(weburl);
         }
@@ -35,6 +28,11 @@ namespace MiteRix.Upload
             byte[] responseArray = new byte[1];
             try
             {
+                if (usecredetials)
+                {
+                    wb.Credentials = new NetworkCredential("launcher", "WEB_PASSWORD");
+                }
+
                 Log.Info("Starting Upload");
                 responseArray = wb.UploadFile(weburl, localurl);
                 Log.Info("Finished Upload");
@@ -57,12 +55,13 @@ namespace MiteRix.Upload
             {
                 wb.Headers.Add("Content-Type", "application/octet-stream");
 
-                var stream = System.IO.File.OpenRead(localurl);
-                System.IO.Stream dataStream = wb.OpenWrite(weburl, "POST");
+                using (var stream = System.IO.File.OpenRead(localurl))
+                {
+                    System.IO.Stream dataStream = wb.OpenWrite(weburl, "POST");
 
-                stream.CopyTo(dataStream);
-                stream.Dispose();
-                dataStream.Dispose();
+                    stream.CopyTo(dataStream);
+                    dataStream.Dispose();
+                }
             }
         }
     }
