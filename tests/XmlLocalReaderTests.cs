@@ -16,12 +16,15 @@ namespace MiteRix.Tests
         }
 
         [Fact]
-        public void OtherRootGivesNull()
+        public void OtherRootOrMissingElementGivesNull()
         {
             var file = Path.GetTempFileName();
             File.WriteAllText(file, "<settings><channel>beta</channel></settings>");
+            var missing = Path.GetTempFileName();
+            File.WriteAllText(missing, "<version><build>42</build></version>");
 
             Assert.Null(XmlLocalReader.GetValueFromXml(file, "channel"));
+            Assert.Null(XmlLocalReader.GetValueFromXml(missing, "channel"));
         }
     }
 }

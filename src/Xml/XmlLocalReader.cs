@@ -38,7 +38,6 @@ namespace MiteRix.Xml
                 if (value == null)
                 {
                     Log.Error("Element" + element + "doestn exist");
-                    Console.ReadKey();
                 }
 
                 reader.Dispose();
@@ -47,7 +46,7 @@ namespace MiteRix.Xml
             }
             else
             {
-
+                reader.Close();
                 Log.Error("Element" + element + "doestn exist");
                 return null;
             }
