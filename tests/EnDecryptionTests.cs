@@ -17,20 +17,23 @@ namespace MiteRix.Tests
             File.WriteAllBytes(plain, bytes);
 
             Encrypter.Encrypt(plain, crypt);
-            Decrypter.Decrypt(crypt, back);
+            Assert.True(Decrypter.Decrypt(crypt, back));
 
             Assert.NotEqual(bytes, File.ReadAllBytes(crypt));
             Assert.Equal(bytes, File.ReadAllBytes(back));
         }
 
         [Fact]
-        public void MissingInputIsReportedNotThrown()
+        public void MissingOrCorruptInputIsReportedNotThrown()
         {
             var missing = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             var output = Path.GetTempFileName();
+            var corrupt = Path.GetTempFileName();
+            File.WriteAllBytes(corrupt, new byte[1000]);
 
             Encrypter.tryEncrypt(missing, output);
-            Decrypter.Decrypt(missing, output);
+            Assert.False(Decrypter.Decrypt(missing, output));
+            Assert.False(Decrypter.Decrypt(corrupt, output));
         }
     }
 }

@@ -8,7 +8,7 @@ namespace MiteRix.EnDecryption
     public class Decrypter
     {
 
-        public static void Decrypt(string inputFile, string outputFile)
+        public static bool Decrypt(string inputFile, string outputFile)
         {
             {
                 string password = @"myKey123"; // Your Key Here
@@ -32,11 +32,12 @@ namespace MiteRix.EnDecryption
                     fsOut.Close();
                     cs.Close();
                     fsCrypt.Close();
-
+                    return true;
                 }
                 catch (Exception ex)
                 {
                     Console.WriteLine("File Decryption failed     " + ex.Message);
+                    return false;
                 }
             }
         }
