@@ -119,19 +119,19 @@ namespace MiteRix.Instalation
         /// </summary>
         /// <param name="list">The Certificate Task list you created with comparedCertificates(...)</param>
         /// <returns>Size in Byte</returns>
-        public static int getDownloadSizeofTasklist(List<string> list)
+        public static long getDownloadSizeofTasklist(List<string> list)
         {
             if(list == null)
             {
                 return 0;
             }
-            var size = 0;
+            long size = 0;
             foreach (var line in list)
             {
                 var split = line.Split(';');
                 if (split[0] == "update" || split[0] == "fetch")
                 {
-                    size = size + Convert.ToInt32(split[2]);
+                    size = size + Convert.ToInt64(split[2]);
                 }
             }
 
