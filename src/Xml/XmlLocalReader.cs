@@ -10,9 +10,7 @@ namespace MiteRix.Xml
         public static string GetValueFromXml(string location, string element, string mainbody = "version")
         {
 
-            string location_ = location;
-            string mainbody_ = mainbody;
-            var value = (string)null;
+            string value = null;
 
             XmlTextReader reader = new XmlTextReader(location);
             reader.XmlResolver = null;

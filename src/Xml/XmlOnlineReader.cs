@@ -9,10 +9,8 @@ namespace MiteRix.Xml
         
 
         public static string GetValueFromXml(string location, string element, string mainbody = "version", string password = "", string username = "") {
-            string location_ = location;
             XmlReader xmlreader;
-            string mainbody_ = mainbody;
-            var value = (string)null;
+            string value = null;
 
             if(password == ""){
                 password = "WEB_PASSWORD";
@@ -26,11 +24,11 @@ namespace MiteRix.Xml
 			resolver.Credentials = new NetworkCredential(username, password, "http://service.example/");
 			var settings = new XmlReaderSettings();
 			settings.XmlResolver = resolver;
-			xmlreader = XmlReader.Create(location_, settings);
+			xmlreader = XmlReader.Create(location, settings);
 
             while (xmlreader.Read()) {
 				if (xmlreader.NodeType == XmlNodeType.Element) {
-					if (xmlreader.Name == mainbody_) {
+					if (xmlreader.Name == mainbody) {
 						if (xmlreader.HasAttributes) {
 							if(xmlreader.GetAttribute(element) != null){
                                 value = xmlreader.GetAttribute(element);
