@@ -16,8 +16,7 @@ namespace MiteRix.EnDecryption
                 UnicodeEncoding UE = new UnicodeEncoding();
                 byte[] key = UE.GetBytes(password);
 
-                string cryptFile = outputFile;
-                FileStream fsCrypt = new FileStream(cryptFile, FileMode.Create);
+                FileStream fsCrypt = new FileStream(outputFile, FileMode.Create);
 
                 RijndaelManaged RMCrypto = new RijndaelManaged();
 
@@ -49,8 +48,7 @@ namespace MiteRix.EnDecryption
                     UnicodeEncoding UE = new UnicodeEncoding();
                     byte[] key = UE.GetBytes(password);
 
-                    string cryptFile = outputFile;
-                    FileStream fsCrypt = new FileStream(cryptFile, FileMode.Create);
+                    FileStream fsCrypt = new FileStream(outputFile, FileMode.Create);
 
                     RijndaelManaged RMCrypto = new RijndaelManaged();
 
