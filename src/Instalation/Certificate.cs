@@ -16,16 +16,14 @@ namespace MiteRix.Instalation
             {
                 files.Add(new FileInfo(f));
             }
-            var sb = new List<string>();
+            var lines = new List<string>();
             foreach (var file in files)
             {
                 
                 var n = file.FullName.Remove(0, directory.Length);
-                sb.Add(n + ";" + file.Length.ToString());
+                lines.Add(n + ";" + file.Length.ToString());
             }
-            var list = new List<string>();
-            list.AddRange(sb);
-            return list;
+            return lines;
         }
 
         public static List<string> compareCertificates(List<string>check, List<string> should, List<string> ignorelist = null)
@@ -117,7 +115,7 @@ namespace MiteRix.Instalation
         /// <summary>
         /// Calculates Download Size of a Certificate Task List
         /// </summary>
-        /// <param name="list">The Certificate Task list you created with comparedCertificates(...)</param>
+        /// <param name="list">The Certificate Task list you created with compareCertificates(...)</param>
         /// <returns>Size in Byte</returns>
         public static long getDownloadSizeofTasklist(List<string> list)
         {
